@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Text;
+using System.Web.Configuration;
 
 namespace Alpha.Advanced.Ratificacion.Services
 {
@@ -13,6 +14,8 @@ namespace Alpha.Advanced.Ratificacion.Services
     {
 
         private string SERVER_HTTP = "http://192.168.2.91:8084";
+        private string URL_API = WebConfigurationManager.AppSettings["UrlApi"] ?? "https://api.despachos.example";
+        private string URL_API_ADV = WebConfigurationManager.AppSettings["UrlApiAdv"] ?? "https://apiadv.despachos.example";
 
         public string GetServicioNombre(ServicioAutoLogin servicio)
         {
@@ -65,7 +68,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             // Indented formatting only adds whitespace to the request body and does not change its
             // meaning.
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://api.despachos.example/mongo/api/Account/Login";
+            string _url = URL_API + "/mongo/api/Account/Login";
             Logger.Info(_url);
             string _postData = json;
             string _contentType = "application/json";
@@ -143,7 +146,7 @@ namespace Alpha.Advanced.Ratificacion.Services
                 string json = Newtonsoft.Json.JsonConvert.SerializeObject(_param, Newtonsoft.Json.Formatting.Indented);
                 // This uses the same endpoint and request as VerificarSesionAFIP, so both return
                 // identical results for the same CUIT and token.
-                string _url = "https://apiadv.despachos.example/Ratificacion/GetSessionInfo";
+                string _url = URL_API_ADV + "/Ratificacion/GetSessionInfo";
                 string _postData = json;
                 string _contentType = "application/json";
                 string _method = "POST";
@@ -209,7 +212,7 @@ namespace Alpha.Advanced.Ratificacion.Services
                 _param.Cuit = cuit;
 
                 string json = Newtonsoft.Json.JsonConvert.SerializeObject(_param, Newtonsoft.Json.Formatting.Indented);
-                string _url = "https://apiadv.despachos.example/Ratificacion/GetSessionInfo";
+                string _url = URL_API_ADV + "/Ratificacion/GetSessionInfo";
                 string _postData = json;
                 string _contentType = "application/json";
                 string _method = "POST";
@@ -281,7 +284,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
             // The CUIT is sent as idPersona. The response's Apellido and Nombres may be null, and
             // GetNombreApellidoByCuit handles that.
-            string _url = "https://apiadv.despachos.example/ConsultaConstacia/getDatos";
+            string _url = URL_API_ADV + "/ConsultaConstacia/getDatos";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -318,7 +321,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             param.KillOnFail = KillOnFail;
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://apiadv.despachos.example/Ratificacion/GetApp";
+            string _url = URL_API_ADV + "/Ratificacion/GetApp";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -357,7 +360,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             param.Captcha = captcha;
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://apiadv.despachos.example/Ratificacion/Login";
+            string _url = URL_API_ADV + "/Ratificacion/Login";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -407,7 +410,7 @@ namespace Alpha.Advanced.Ratificacion.Services
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
             // Sessions are removed by the CUIT that logged in, not by any session id.
-            string _url = "https://apiadv.despachos.example/Ratificacion/RemoveSessionByCuit";
+            string _url = URL_API_ADV + "/Ratificacion/RemoveSessionByCuit";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -450,7 +453,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             param.Captcha = captcha;
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://apiadv.despachos.example/Ratificacion/Login";
+            string _url = URL_API_ADV + "/Ratificacion/Login";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -491,7 +494,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             param.ResultMessage = "";
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://apiadv.despachos.example/Ratificacion/CanRatificarDespacho";
+            string _url = URL_API_ADV + "/Ratificacion/CanRatificarDespacho";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -573,7 +576,7 @@ namespace Alpha.Advanced.Ratificacion.Services
                 // This writes the full request JSON to the console, including the CUITs.
                 Console.WriteLine(json);
 
-                string _url = "https://apiadv.despachos.example/KitMaria/AutoLoginKitMariaRegistro";
+                string _url = URL_API_ADV + "/KitMaria/AutoLoginKitMariaRegistro";
                 string _postData = json;
                 string _contentType = "application/json";
                 string _method = "POST";
@@ -653,7 +656,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             param.Servicio = servicio;
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://apiadv.despachos.example/KitMaria/AutoLoginKitMariaRegistro";
+            string _url = URL_API_ADV + "/KitMaria/AutoLoginKitMariaRegistro";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -696,7 +699,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             // token and CuitLogin carry the identity.
             param.W10 = true; 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://apiadv.despachos.example/KitMaria/AutoLoginKitDelegado";
+            string _url = URL_API_ADV + "/KitMaria/AutoLoginKitDelegado";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -740,7 +743,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
             // The request JSON is logged at info level before sending.
             Logger.Info(json);
-            string _url = "https://apiadv.despachos.example/KitMaria/AutoLoginGetOperadoresComboKit";
+            string _url = URL_API_ADV + "/KitMaria/AutoLoginGetOperadoresComboKit";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -794,7 +797,7 @@ namespace Alpha.Advanced.Ratificacion.Services
 
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://apiadv.despachos.example/Ratificacion/TryRatificarDespacho";
+            string _url = URL_API_ADV + "/Ratificacion/TryRatificarDespacho";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -833,7 +836,7 @@ namespace Alpha.Advanced.Ratificacion.Services
         public List<Aduana> GetAduanas()
         {
             // This endpoint is called without an Authorization header, unlike the broker listings.
-            string _url = "https://api.despachos.example/mongo/api/DatosGenericos/Aduana";
+            string _url = URL_API + "/mongo/api/DatosGenericos/Aduana";
             string json;
 
             try
@@ -877,7 +880,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             param.Proyecto = 2;
 
             string json = Newtonsoft.Json.JsonConvert.SerializeObject(param, Newtonsoft.Json.Formatting.Indented);
-            string _url = "https://api.despachos.example/mongo/api/Account/Login";
+            string _url = URL_API + "/mongo/api/Account/Login";
             string _postData = json;
             string _contentType = "application/json";
             string _method = "POST";
@@ -943,7 +946,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             try
             {
 
-                string _url = "https://api.despachos.example/mongo/api/DespachanteImportador/GetDespachantes";
+                string _url = URL_API + "/mongo/api/DespachanteImportador/GetDespachantes";
 
 
                 using (var client = new WebClient())
@@ -973,7 +976,7 @@ namespace Alpha.Advanced.Ratificacion.Services
             {
                 // Only the first page is requested: an empty search, entries 1 to 50. Any further
                 // brokers are not fetched.
-                string _url = "https://api.despachos.example/mongo/api/DespachanteImportador/GetDespachantesPaginado?Busqueda=&Desde=1&Hasta=50";
+                string _url = URL_API + "/mongo/api/DespachanteImportador/GetDespachantesPaginado?Busqueda=&Desde=1&Hasta=50";
 
                 using (var client = new WebClient())
                 {

@@ -30,10 +30,11 @@ namespace Alpha.Advanced.Ratificacion.Services
 
     public class ApiServiceKitRegistro
     {
+        private string URL_KIT_REGISTRO = WebConfigurationManager.AppSettings["UrlKitRegistro"] ?? "http://192.168.2.91:4000";
 
         public KitRegistroOperadores GetJsonOperadoresComboKit(String CuitLogin, string UserId)
         {
-            string URL = "http://192.168.2.91:4000/Login/GetOperadoresComboKit?CuitLogin=" + WebUtility.UrlEncode(CuitLogin) + "&CuitDespa=&UserId=2222&w10=true";
+            string URL = URL_KIT_REGISTRO + "/Login/GetOperadoresComboKit?CuitLogin=" + WebUtility.UrlEncode(CuitLogin) + "&CuitDespa=&UserId=2222&w10=true";
 
             try
             {
@@ -68,7 +69,7 @@ namespace Alpha.Advanced.Ratificacion.Services
         {
             // Each value is URL-encoded so that characters such as '&', '=' or spaces inside an ID
             // cannot split or corrupt the query string.
-            string URL = "http://192.168.2.91:4000/Login/KitMariaRegistro?CuitLogin=" + WebUtility.UrlEncode(CuitLogin) + "&CuitDespa=" + WebUtility.UrlEncode(CuitDespa) + "&UserId=" + WebUtility.UrlEncode(UserId) + "&w10=true";
+            string URL = URL_KIT_REGISTRO + "/Login/KitMariaRegistro?CuitLogin=" + WebUtility.UrlEncode(CuitLogin) + "&CuitDespa=" + WebUtility.UrlEncode(CuitDespa) + "&UserId=" + WebUtility.UrlEncode(UserId) + "&w10=true";
             try
             {
 

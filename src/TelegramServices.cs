@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Web;
+using System.Web.Configuration;
 
 namespace Alpha.Advanced.Ratificacion.Services {
     /// <summary>
@@ -9,6 +10,7 @@ namespace Alpha.Advanced.Ratificacion.Services {
     /// chat group.
     /// </summary>
     public class TelegramServices {
+        private string URL_TELEGRAM = WebConfigurationManager.AppSettings["UrlTelegram"] ?? "https://api.telegram.org/bot<BOT_TOKEN>/sendMessage?chat_id=<CHAT_ID>";
         public TelegramServices(string mensaje) {
             enviarMensaje(mensaje);
         }
@@ -17,7 +19,7 @@ namespace Alpha.Advanced.Ratificacion.Services {
                 // Encodes the text because it goes into the query string; without this, characters
                 // such as & or # would cut it short.
                 string mensajeWeb = HttpUtility.UrlEncode(mensaje);
-                string url = "https://api.telegram.org/bot<BOT_TOKEN>/sendMessage?chat_id=<CHAT_ID>&text=" + mensajeWeb;
+                string url = URL_TELEGRAM + "&text=" + mensajeWeb;
 
                 HttpWebRequest wrGETURL;
                 wrGETURL = (HttpWebRequest)WebRequest.Create(url);
