@@ -605,7 +605,7 @@ namespace Alpha.Advanced.Ratificacion.Services
                     return respLogins.ParsedResponse.ResponseObject;
                 }
                 else
-                    throw new Exception("Error en AutoLoginGetOperadoresComboKit \n\n" + respLogins.ParsedResponse.ApiMessage);
+                    throw new Exception("Error en AutoLoginKitMariaRegistro \n\n" + respLogins.ParsedResponse.ApiMessage);
 
             }
             catch (WebException wex)
