@@ -103,8 +103,10 @@ namespace Alpha.Advanced.Ratificacion.Services
                     Logger.Error(ex.Message);
 
                     var resp = ex.Response as HttpWebResponse;
+                    if (resp == null) throw;
                     int statusCode = (int)resp.StatusCode;
-                    // A 4xx response does not throw. The method returns "ERROR: " plus the server
+                    // A failure with no response, such as a refused connection, is rethrown as it
+                    // is. A 4xx response does not throw. The method returns "ERROR: " plus the server
                     // message, so callers must check that prefix before using the value as a
                     // token. A 5xx response is logged and rethrown. Any other status leaves the
                     // token empty.
@@ -910,6 +912,7 @@ namespace Alpha.Advanced.Ratificacion.Services
                 catch (WebException ex)
                 {
                     var resp = ex.Response as HttpWebResponse;
+                    if (resp == null) throw;
                     int statusCode = (int)resp.StatusCode;
                     if (statusCode >= 400 && statusCode < 500)
                     {

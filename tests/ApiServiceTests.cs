@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using Alpha.Advanced.Ratificacion.Stubs;
 using log4net.Appender;
 using Xunit;
@@ -36,11 +37,22 @@ namespace Alpha.Advanced.Ratificacion.Services.Tests
             return api.IniciarSesionAFIP(token, CuitLogin, ClaveAfip);
         }
 
+        /// <summary>
+        /// An ApiService whose account API is a closed port on this machine, so a login gets no response.
+        /// </summary>
+        private static ApiService SinServidor()
+        {
+            var sinServidor = new ApiService();
+            typeof(ApiService).GetField("URL_API", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sinServidor, "http://127.0.0.1:1");
+            return sinServidor;
+        }
+
         [Fact]
         public void LoginDaUnTokenQueSeAceptaYElMensajeDelServidorConOtraClave()
         {
             Assert.NotEmpty(api.GetDespachantes(token));
             Assert.Equal("ERROR: Invalid user name or password", api.ObtenerTokenApiZaltano(Usuario, "otra"));
+            Assert.Equal(WebExceptionStatus.ConnectFailure, Assert.Throws<WebException>(() => SinServidor().ObtenerTokenApiZaltano(Usuario, Clave)).Status);
         }
 
         [Fact]
@@ -50,6 +62,7 @@ namespace Alpha.Advanced.Ratificacion.Services.Tests
             Assert.Equal(Usuario, partes[1]);
             Assert.NotEmpty(api.GetDespachantes(partes[0]));
             Assert.Contains("Invalid user name or password", Assert.Throws<Exception>(() => api.ObtenerTokenApiZaltano2(Usuario, "otra")).Message);
+            Assert.Equal(WebExceptionStatus.ConnectFailure, Assert.Throws<WebException>(() => SinServidor().ObtenerTokenApiZaltano2(Usuario, Clave)).Status);
         }
 
         [Fact]
