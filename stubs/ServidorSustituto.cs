@@ -201,7 +201,7 @@ namespace Alpha.Advanced.Ratificacion.Stubs
             var afip = new Afip
             {
                 cuit = cuit,
-                af = new Af { cookie = new Services.Cookie { capacity = 300, count = 1, maxCookieSize = 4096, perDomainCapacity = 20 }, viewState = s.Id }
+                af = new Af { cookie = new Services.Cookie { capacity = CookieContainer.DefaultCookieLimit, count = 1, maxCookieSize = CookieContainer.DefaultCookieLengthLimit, perDomainCapacity = CookieContainer.DefaultPerDomainCookieLimit }, viewState = s.Id }
             };
             r.StatusCode = "200";
             r.ApiMessage = "Session found";
